@@ -96,6 +96,68 @@ namespace SyvoLin
     }
     
     
+    internal sealed partial class _BelnoNoEvents_EventProvider
+    {
+        
+        event _BelnoNoEvents_OnAudioStartEventHandler _BelnoNoEvents_Event.OnAudioStart
+        {
+            add { this.add_OnAudioStart(value); }
+            remove { this.remove_OnAudioStart(value); }
+        }
+        
+        event _BelnoNoEvents_OnAudioStopEventHandler _BelnoNoEvents_Event.OnAudioStop
+        {
+            add { this.add_OnAudioStop(value); }
+            remove { this.remove_OnAudioStop(value); }
+        }
+        
+        event _BelnoNoEvents_OnTextDataStartedEventHandler _BelnoNoEvents_Event.OnTextDataStarted
+        {
+            add { this.add_OnTextDataStarted(value); }
+            remove { this.remove_OnTextDataStarted(value); }
+        }
+        
+        event _BelnoNoEvents_OnTextDataDoneEventHandler _BelnoNoEvents_Event.OnTextDataDone
+        {
+            add { this.add_OnTextDataDone(value); }
+            remove { this.remove_OnTextDataDone(value); }
+        }
+        
+        event _BelnoNoEvents_OnBookmarkEventHandler _BelnoNoEvents_Event.OnBookmark
+        {
+            add { this.add_OnBookmark(value); }
+            remove { this.remove_OnBookmark(value); }
+        }
+        
+        event _BelnoNoEvents_OnVisemeEventHandler _BelnoNoEvents_Event.OnViseme
+        {
+            add { this.add_OnViseme(value); }
+            remove { this.remove_OnViseme(value); }
+        }
+        
+        /// <summary>
+        /// Ends every registration still advised and lets go of the connection point, so that a
+        /// later add connects anew.
+        /// </summary>
+        public void Finalize()
+        {
+            lock (this)
+            {
+                if ((m_ConnectionPoint != null))
+                {
+                    foreach (_BelnoNoEvents_SinkHelper sinkHelper in m_aEventSinkHelpers)
+                    {
+                        m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+                    }
+                    Marshal.ReleaseComObject(m_ConnectionPoint);
+                    m_ConnectionPoint = null;
+                    m_aEventSinkHelpers = null;
+                }
+            }
+        }
+    }
+    
+    
     /// <summary>
     /// The flag value 4160 is TYPEFLAG_FDISPATCHABLE (0x1000) plus TYPEFLAG_FDUAL (0x40), i.e. 4096
     /// + 64. The interface is dual and can be called through the vtable as well as IDispatch.

@@ -146,6 +146,47 @@ namespace SyvoLin {
         [DispId(25)]
         [return: MarshalAs(UnmanagedType.Struct)]
         public virtual extern object GetDefaultVoice();
+        
+        public virtual extern event _BelnoNoEvents_OnAudioStartEventHandler OnAudioStart;
+        
+        public virtual extern event _BelnoNoEvents_OnAudioStopEventHandler OnAudioStop;
+        
+        public virtual extern event _BelnoNoEvents_OnTextDataStartedEventHandler OnTextDataStarted;
+        
+        public virtual extern event _BelnoNoEvents_OnTextDataDoneEventHandler OnTextDataDone;
+        
+        public virtual extern event _BelnoNoEvents_OnBookmarkEventHandler OnBookmark;
+        
+        public virtual extern event _BelnoNoEvents_OnVisemeEventHandler OnViseme;
+    }
+    
+    /// <summary>
+    /// Coclass interface: "new THSynthesizer()" creates a THSynthesizerClass and hands back its
+    /// methods and events together.
+    /// </summary>
+    [ComImport()]
+    [Guid("0C8D1B61-F189-44B0-A4BE-CE5EB5AE95B1")]
+    [CoClass(typeof(THSynthesizerClass))]
+    public interface THSynthesizer : SyvoLin.BelnoNo, SyvoLin._BelnoNoEvents_Event {
+    }
+    
+    /// <summary>
+    /// Managed events of the engine; the provider connects them to the COM object's connection point.
+    /// </summary>
+    [ComEventInterface(typeof(_BelnoNoEvents), typeof(_BelnoNoEvents_EventProvider))]
+    public interface _BelnoNoEvents_Event {
+        
+        event _BelnoNoEvents_OnAudioStartEventHandler OnAudioStart;
+        
+        event _BelnoNoEvents_OnAudioStopEventHandler OnAudioStop;
+        
+        event _BelnoNoEvents_OnTextDataStartedEventHandler OnTextDataStarted;
+        
+        event _BelnoNoEvents_OnTextDataDoneEventHandler OnTextDataDone;
+        
+        event _BelnoNoEvents_OnBookmarkEventHandler OnBookmark;
+        
+        event _BelnoNoEvents_OnVisemeEventHandler OnViseme;
     }
     
     /// <summary>
