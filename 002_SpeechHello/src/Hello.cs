@@ -17,9 +17,9 @@ namespace SpeechHello
 			if (v.Equals(""))
 			{
 				v = synth.GetVoiceName(1).ToString();
-				// Keeps the text from the first tab onward; IndexOf returns -1 without a tab, and
-				// Substring then throws.
-				v = v.Substring(v.IndexOf('\t'));
+				// Keeps the voice id after the first tab; without a tab IndexOf returns -1, which
+				// keeps the whole text.
+				v = v.Substring(v.IndexOf('\t') + 1);
 			}
 			synth.SelectVoice(v);
 			if (synth.GetError().Equals(""))
