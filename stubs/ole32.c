@@ -155,8 +155,8 @@ static uint32_t AddRef(Engine *e) { return ++e->refs; }
 static uint32_t Release(Engine *e)
 {
     if (--e->refs) return e->refs;
-    for (int i = 0; i < e->connection_count; i++)
-        ((uint32_t (*)(void *))(*(void ***)e->connections[i].sink)[2])(e->connections[i].sink);
+    /* Sinks still advised are not released: when Mono's finalizer gets here at shutdown, it has
+     * already freed their wrappers. */
     free(e->connections);
     free(e->temp_path);
     free(e);
