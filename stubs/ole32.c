@@ -163,6 +163,8 @@ static uint32_t Release(Engine *e)
     return 0;
 }
 
+static int is_space(uint16_t c) { return c == ' ' || (c >= '\t' && c <= '\r'); }
+
 /* Splits the text into words and \mrk=N\ bookmarks in text order; returns its speaking time. */
 static double parse(Engine *e, BSTR text, Item *items, int *count)
 {
@@ -180,9 +182,9 @@ static double parse(Engine *e, BSTR text, Item *items, int *count)
                 continue;
             }
         }
-        if (text[i] == ' ' || (text[i] >= '\t' && text[i] <= '\r')) { i++; spoken++; continue; }
+        if (is_space(text[i])) { i++; spoken++; continue; }
         size_t start = i++;
-        while (i < n && text[i] != ' ' && !(text[i] >= '\t' && text[i] <= '\r') && text[i] != '\\') i++;
+        while (i < n && !is_space(text[i]) && text[i] != '\\') i++;
         int first = text[start] | 0x20;
         items[(*count)++] = (Item){1, start, first >= 'a' && first <= 'z' ? first - 'a' + 1 : 0, (i - start) * per_char};
         spoken += i - start;
