@@ -43,11 +43,13 @@ namespace SyvoLin.Tests
         [Fact]
         public void RemoveTakesOutOneRegistrationAndTheLastDropsTheConnection()
         {
+            events.OnBookmark -= Bookmark;
             events.OnBookmark += Bookmark;
             events.OnBookmark += Bookmark;
             events.OnBookmark -= Bookmark;
             SpeakAndStop(@"\mrk=1\");
             Assert.Equal(new[] { "bookmark 5 1" }, log);
+            events.OnBookmark -= Bookmark;
             events.OnBookmark -= Bookmark;
             SpeakAndStop(@"\mrk=2\");
             Assert.Single(log);

@@ -79,8 +79,9 @@ namespace SyvoLin {
         public void remove_OnViseme(_BelnoNoEvents_OnVisemeEventHandler value) {
             lock (this) {
                 // Counts helpers for all events, not just this one. Example: one viseme and one
-                // bookmark handler give 2, so removing the viseme one keeps the connection.
-                int eventCount = m_aEventSinkHelpers.Count;
+                // bookmark handler give 2, so removing the viseme one keeps the connection. With no
+                // list (no handler attached) the count is 0 and nothing changes.
+                int eventCount = ((m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count);
                 for (int index = 0; (index < eventCount); index = (index + 1)) {
                     _BelnoNoEvents_SinkHelper sinkHelper = ((_BelnoNoEvents_SinkHelper)(m_aEventSinkHelpers[index]));
                     // Helpers made for other events have a null delegate here and are skipped.
@@ -127,7 +128,7 @@ namespace SyvoLin {
         /// </summary>
         public void remove_OnBookmark(_BelnoNoEvents_OnBookmarkEventHandler value) {
             lock (this) {
-                int eventCount = m_aEventSinkHelpers.Count;
+                int eventCount = ((m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count);
                 for (int index = 0; (index < eventCount); index = (index + 1)) {
                     _BelnoNoEvents_SinkHelper sinkHelper = ((_BelnoNoEvents_SinkHelper)(m_aEventSinkHelpers[index]));
                     if (((sinkHelper.m_OnBookmarkDelegate != null) 
@@ -167,7 +168,7 @@ namespace SyvoLin {
         /// </summary>
         public void remove_OnTextDataDone(_BelnoNoEvents_OnTextDataDoneEventHandler value) {
             lock (this) {
-                int eventCount = m_aEventSinkHelpers.Count;
+                int eventCount = ((m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count);
                 for (int index = 0; (index < eventCount); index = (index + 1)) {
                     _BelnoNoEvents_SinkHelper sinkHelper = ((_BelnoNoEvents_SinkHelper)(m_aEventSinkHelpers[index]));
                     if (((sinkHelper.m_OnTextDataDoneDelegate != null) 
@@ -207,7 +208,7 @@ namespace SyvoLin {
         /// </summary>
         public void remove_OnTextDataStarted(_BelnoNoEvents_OnTextDataStartedEventHandler value) {
             lock (this) {
-                int eventCount = m_aEventSinkHelpers.Count;
+                int eventCount = ((m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count);
                 for (int index = 0; (index < eventCount); index = (index + 1)) {
                     _BelnoNoEvents_SinkHelper sinkHelper = ((_BelnoNoEvents_SinkHelper)(m_aEventSinkHelpers[index]));
                     if (((sinkHelper.m_OnTextDataStartedDelegate != null) 
@@ -247,7 +248,7 @@ namespace SyvoLin {
         /// </summary>
         public void remove_OnAudioStop(_BelnoNoEvents_OnAudioStopEventHandler value) {
             lock (this) {
-                int eventCount = m_aEventSinkHelpers.Count;
+                int eventCount = ((m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count);
                 for (int index = 0; (index < eventCount); index = (index + 1)) {
                     _BelnoNoEvents_SinkHelper sinkHelper = ((_BelnoNoEvents_SinkHelper)(m_aEventSinkHelpers[index]));
                     if (((sinkHelper.m_OnAudioStopDelegate != null) 
@@ -287,7 +288,7 @@ namespace SyvoLin {
         /// </summary>
         public void remove_OnAudioStart(_BelnoNoEvents_OnAudioStartEventHandler value) {
             lock (this) {
-                int eventCount = m_aEventSinkHelpers.Count;
+                int eventCount = ((m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count);
                 for (int index = 0; (index < eventCount); index = (index + 1)) {
                     _BelnoNoEvents_SinkHelper sinkHelper = ((_BelnoNoEvents_SinkHelper)(m_aEventSinkHelpers[index]));
                     if (((sinkHelper.m_OnAudioStartDelegate != null) 
