@@ -26,23 +26,7 @@ namespace SyvoLin {
             System.Runtime.InteropServices.UCOMIConnectionPoint pCP = null;
             // Identifies the event interface whose connection point is requested from the
             // container.
-            System.Guid g = new System.Guid(new byte[] {
-                        86, 
-                        216, 
-                        248, 
-                        230, 
-                        107, 
-                        161, 
-                        102, 
-                        67, 
-                        137, 
-                        212, 
-                        34, 
-                        17, 
-                        126, 
-                        155, 
-                        168, 
-                        247});
+            System.Guid g = typeof(_BelnoNoEvents).GUID;
             // Called under the caller's lock, so two first subscribers cannot both look up and
             // overwrite the connection point.
             m_ConnectionPointContainer.FindConnectionPoint(ref g, out pCP);

@@ -159,10 +159,9 @@ namespace SyvoLin
     
     
     /// <summary>
-    /// The flag value 4160 is TYPEFLAG_FDISPATCHABLE (0x1000) plus TYPEFLAG_FDUAL (0x40), i.e. 4096
-    /// + 64. The interface is dual and can be called through the vtable as well as IDispatch.
+    /// The interface is dual and can be called through the vtable as well as IDispatch.
     /// </summary>
-    [TypeLibType(((short)(4160)))]
+    [TypeLibType(TypeLibTypeFlags.FDispatchable|TypeLibTypeFlags.FDual)]
     [Guid("0C8D1B61-F189-44B0-A4BE-CE5EB5AE95B1")]
     [ComImport()]
     public interface BelnoNo
