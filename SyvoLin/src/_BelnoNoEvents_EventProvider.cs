@@ -23,14 +23,12 @@ namespace SyvoLin {
         
         private void Init() {
 
-            System.Runtime.InteropServices.UCOMIConnectionPoint pCP = null;
             // Identifies the event interface whose connection point is requested from the
             // container.
             System.Guid g = typeof(_BelnoNoEvents).GUID;
             // Called under the caller's lock, so two first subscribers cannot both look up and
             // overwrite the connection point.
-            m_ConnectionPointContainer.FindConnectionPoint(ref g, out pCP);
-            m_ConnectionPoint = ((System.Runtime.InteropServices.UCOMIConnectionPoint)(pCP));
+            m_ConnectionPointContainer.FindConnectionPoint(ref g, out m_ConnectionPoint);
             // Starts a fresh list, which drops any helpers left from an earlier connection.
             m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
@@ -46,11 +44,9 @@ namespace SyvoLin {
                     this.Init();
                 }
                 _BelnoNoEvents_SinkHelper sinkHelper = new _BelnoNoEvents_SinkHelper();
-                int cookie = 0;
                 // The cookie returned here is the only way to end this registration, so it is kept
                 // on the helper that is removed later.
-                m_ConnectionPoint.Advise(sinkHelper, out cookie);
-                sinkHelper.m_dwCookie = cookie;
+                m_ConnectionPoint.Advise(sinkHelper, out sinkHelper.m_dwCookie);
                 sinkHelper.m_OnVisemeDelegate = value;
                 m_aEventSinkHelpers.Add(sinkHelper);
             }
@@ -99,9 +95,7 @@ namespace SyvoLin {
                     this.Init();
                 }
                 _BelnoNoEvents_SinkHelper sinkHelper = new _BelnoNoEvents_SinkHelper();
-                int cookie = 0;
-                m_ConnectionPoint.Advise(sinkHelper, out cookie);
-                sinkHelper.m_dwCookie = cookie;
+                m_ConnectionPoint.Advise(sinkHelper, out sinkHelper.m_dwCookie);
                 sinkHelper.m_OnBookmarkDelegate = value;
                 m_aEventSinkHelpers.Add(sinkHelper);
             }
@@ -139,9 +133,7 @@ namespace SyvoLin {
                     this.Init();
                 }
                 _BelnoNoEvents_SinkHelper sinkHelper = new _BelnoNoEvents_SinkHelper();
-                int cookie = 0;
-                m_ConnectionPoint.Advise(sinkHelper, out cookie);
-                sinkHelper.m_dwCookie = cookie;
+                m_ConnectionPoint.Advise(sinkHelper, out sinkHelper.m_dwCookie);
                 sinkHelper.m_OnTextDataDoneDelegate = value;
                 m_aEventSinkHelpers.Add(sinkHelper);
             }
@@ -179,9 +171,7 @@ namespace SyvoLin {
                     this.Init();
                 }
                 _BelnoNoEvents_SinkHelper sinkHelper = new _BelnoNoEvents_SinkHelper();
-                int cookie = 0;
-                m_ConnectionPoint.Advise(sinkHelper, out cookie);
-                sinkHelper.m_dwCookie = cookie;
+                m_ConnectionPoint.Advise(sinkHelper, out sinkHelper.m_dwCookie);
                 sinkHelper.m_OnTextDataStartedDelegate = value;
                 m_aEventSinkHelpers.Add(sinkHelper);
             }
@@ -219,9 +209,7 @@ namespace SyvoLin {
                     this.Init();
                 }
                 _BelnoNoEvents_SinkHelper sinkHelper = new _BelnoNoEvents_SinkHelper();
-                int cookie = 0;
-                m_ConnectionPoint.Advise(sinkHelper, out cookie);
-                sinkHelper.m_dwCookie = cookie;
+                m_ConnectionPoint.Advise(sinkHelper, out sinkHelper.m_dwCookie);
                 sinkHelper.m_OnAudioStopDelegate = value;
                 m_aEventSinkHelpers.Add(sinkHelper);
             }
@@ -259,9 +247,7 @@ namespace SyvoLin {
                     this.Init();
                 }
                 _BelnoNoEvents_SinkHelper sinkHelper = new _BelnoNoEvents_SinkHelper();
-                int cookie = 0;
-                m_ConnectionPoint.Advise(sinkHelper, out cookie);
-                sinkHelper.m_dwCookie = cookie;
+                m_ConnectionPoint.Advise(sinkHelper, out sinkHelper.m_dwCookie);
                 sinkHelper.m_OnAudioStartDelegate = value;
                 m_aEventSinkHelpers.Add(sinkHelper);
             }
