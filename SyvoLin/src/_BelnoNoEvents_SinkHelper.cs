@@ -46,35 +46,35 @@ namespace SyvoLin
         /// Each callback checks its own delegate and forwards the arguments unchanged, so a missing
         /// handler silences just that one event.
         /// </summary>
-        public void OnViseme(int a, int b, int c, int d, int e, int f)
+        public void OnViseme(int dwSpeakData, int nTxtIndex, int nCurrViseme, int nCurrVisemeMs, int nNextViseme, int nStressEmphasize)
         {
             if ((this.m_OnVisemeDelegate != null))
             {
-                this.m_OnVisemeDelegate(a, b, c, d, e, f);
+                this.m_OnVisemeDelegate(dwSpeakData, nTxtIndex, nCurrViseme, nCurrVisemeMs, nNextViseme, nStressEmphasize);
             }
         }
         
-        public void OnBookmark(int a, int b)
+        public void OnBookmark(int dwSpeakData, int dwBookmark)
         {
             if ((this.m_OnBookmarkDelegate != null))
             {
-                this.m_OnBookmarkDelegate(a, b);
+                this.m_OnBookmarkDelegate(dwSpeakData, dwBookmark);
             }
         }
         
-        public void OnTextDataDone(int a)
+        public void OnTextDataDone(int dwSpeakData)
         {
             if ((this.m_OnTextDataDoneDelegate != null))
             {
-                this.m_OnTextDataDoneDelegate(a);
+                this.m_OnTextDataDoneDelegate(dwSpeakData);
             }
         }
         
-        public void OnTextDataStarted(int a)
+        public void OnTextDataStarted(int dwSpeakData)
         {
             if ((this.m_OnTextDataStartedDelegate != null))
             {
-                this.m_OnTextDataStartedDelegate(a);
+                this.m_OnTextDataStartedDelegate(dwSpeakData);
             }
         }
         
