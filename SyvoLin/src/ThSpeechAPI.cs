@@ -91,8 +91,7 @@ namespace SyvoLin {
         public virtual extern object GetStatus();
         
         /// <summary>
-        /// Releases engine resources; the shown code does not make any other call here valid
-        /// afterwards unless Init is called again.
+        /// Releases engine resources; no other call is valid afterwards until Init is called again.
         /// </summary>
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(15)]
